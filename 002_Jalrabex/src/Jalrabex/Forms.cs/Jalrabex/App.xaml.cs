@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Jalrabex.Views;
 using EvraNo.Debug;
-using Jalrabex.DashSettings;
 
 namespace Jalrabex
 {

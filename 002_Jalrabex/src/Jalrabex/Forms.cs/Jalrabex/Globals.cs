@@ -1,8 +1,6 @@
 using System;
 
 using File_IO;
-using aces_browser.SorensonCloud;
-using aces_browser.AcesObjects;
 
 namespace Jalrabex
 {

@@ -6,6 +6,8 @@ using File_IO.Android;
 using Android.Content;
 using Android.Content.Res;
 
+[assembly: Xamarin.Forms.Dependency(typeof(File_IO.Android.FileIO))]
+
 namespace File_IO.Android
 {
     public class FileIO : IFileIO
