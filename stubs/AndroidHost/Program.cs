@@ -127,9 +127,9 @@ namespace AndroidHost
             else if (command.StartsWith("pick "))
             {
                 Picker picker = Views(page.Content).OfType<Picker>().FirstOrDefault(view => view.IsVisible);
-                int index = -1;
-                if (picker != null)
-                    index = int.TryParse(argument, out int number) ? number - 1 : picker.ItemsSource.IndexOf(argument);
+                int index = picker == null ? -1 : picker.ItemsSource.IndexOf(argument);
+                if (index < 0 && picker != null && int.TryParse(argument, out int number))
+                    index = number - 1;
                 if (index < 0 || index >= picker.ItemsSource.Count)
                     Console.WriteLine("Can't pick " + argument);
                 else
