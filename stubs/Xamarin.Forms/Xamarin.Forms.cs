@@ -12,8 +12,6 @@ using System.Threading;
 using System.Windows.Input;
 using System.Xml.Linq;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Xamarin.Forms.Platform.Android")]
-
 namespace Xamarin.Forms
 {
     public static class Forms
