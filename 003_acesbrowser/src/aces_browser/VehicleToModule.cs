@@ -17,7 +17,7 @@ namespace aces_browser
         private static string COLUMN_VEHICLE_TO_DRIVE_TYPE_ID = "VehicleToDriveTypeId";
         private static string COLUMN_VEHICLE_TO_ENGINE_CONFIG_ID = "VehicleToEngineConfigId";
         private static string COLUMN_VEHICLE_TO_MFR_BODY_CODE_ID = "VehicleToMfrBodyCodeId";
-        private static string COLUMN_VEHICLE_TO_SPRING_TYPE_ID = "VehicleToSpringTypeConfigId";
+        private static string COLUMN_VEHICLE_TO_SPRING_TYPE_ID = "VehicleToSpringTypeId";
         private static string COLUMN_VEHICLE_TO_STEERING_CONFIG_ID = "VehicleToSteeringConfigId";
         private static string COLUMN_VEHICLE_TO_TRANSMISSION_ID = "VehicleToTransmissionId";
         private static string COLUMN_VEHICLE_TO_WHEEL_BASE_ID = "VehicleToWheelbaseId";

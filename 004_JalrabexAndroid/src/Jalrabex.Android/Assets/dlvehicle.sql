@@ -1,5 +1,5 @@
 -- Sample vehicle-to-module data for Jalrabex: electronic modules of the cars in ACES.sql (a NULL ID matches any vehicle).
-CREATE TABLE _VEHICLE_MODULE_LIST_(VehicleId INTEGER, VehicleToBedConfigId INTEGER, VehicleToBodyStyleConfigId INTEGER, VehicleToBrakeConfigId INTEGER, VehicleToDriveTypeId INTEGER, VehicleToEngineConfigId INTEGER, VehicleToMfrBodyCodeId INTEGER, VehicleToSpringTypeConfigId INTEGER, VehicleToSteeringConfigId INTEGER, VehicleToTransmissionId INTEGER, VehicleToWheelbaseId INTEGER, Modules TEXT, VehicleVars TEXT, Comments TEXT);
+CREATE TABLE _VEHICLE_MODULE_LIST_(VehicleId INTEGER, VehicleToBedConfigId INTEGER, VehicleToBodyStyleConfigId INTEGER, VehicleToBrakeConfigId INTEGER, VehicleToDriveTypeId INTEGER, VehicleToEngineConfigId INTEGER, VehicleToMfrBodyCodeId INTEGER, VehicleToSpringTypeId INTEGER, VehicleToSteeringConfigId INTEGER, VehicleToTransmissionId INTEGER, VehicleToWheelbaseId INTEGER, Modules TEXT, VehicleVars TEXT, Comments TEXT);
 INSERT INTO _VEHICLE_MODULE_LIST_(VehicleId,VehicleToDriveTypeId,VehicleToEngineConfigId,Modules,Comments) VALUES
 (1001,NULL,NULL,'ECM,ABS,SRS,BCM,IPC,EPS','2015 Toyota Camry LE 2.5L'),
 (NULL,NULL,15002,'ECM,ABS,SRS,BCM,IPC,EPS,HVAC,NAV','2015 Toyota Camry XLE 2.5L, matched by engine only'),
