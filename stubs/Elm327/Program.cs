@@ -1,5 +1,5 @@
 // Stand-in for an ELM327 OBD-II adapter (the real one is a Bluetooth device): serves its text protocol on a localhost TCP port.
-// Usage: --port P [--protocol N] [--stored CODES] [--pending CODES] [--permanent CODES], CODES like P0133,U0100 ("" = no codes).
+// Usage: --port P [--protocol N (1-9, A-C)] [--stored CODES] [--pending CODES] [--permanent CODES], CODES like P0133,U0100 ("" = no codes).
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -29,7 +29,7 @@ namespace Elm327
                 switch (args[i])
                 {
                     case "--port": port = int.Parse(value); break;
-                    case "--protocol": adapter.protocol = int.Parse(value); break;
+                    case "--protocol": adapter.protocol = Convert.ToInt32(value, 16); break;
                     case "--stored": adapter.codes["03"] = ParseCodes(value); break;
                     case "--pending": adapter.codes["07"] = ParseCodes(value); break;
                     case "--permanent": adapter.codes["0A"] = ParseCodes(value); break;
@@ -127,7 +127,7 @@ namespace Elm327
                 case "ATZ": echo = true; return "ELM327 v1.5";
                 case "ATE0": echo = false; return "OK";
                 case "ATE1": echo = true; return "OK";
-                case "ATDPN": return "A" + protocol;
+                case "ATDPN": return "A" + protocol.ToString("X");
                 case "0100": return "41 00 BE 3F A8 13";
             }
             if (command.StartsWith("AT"))
@@ -151,7 +151,7 @@ namespace Elm327
                 bytes.Add(code.Substring(3, 2));
             }
             List<string> lines = new List<string>();
-            if (protocol >= 6 && protocol <= 9)
+            if (protocol >= 6)
             {
                 bytes.InsertRange(0, new[] { service, list.Count.ToString("X2") });
                 if (bytes.Count <= 7)

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Android's Mono.Android, which can't be had here: only what Jalrabex calls.
 // Bluetooth: the bonded devices come from the setting BLUETOOTH_BONDED, "ADDRESS=PORT[,ADDRESS=PORT...]";
-// a device's RFCOMM socket is a TCP connection to that port on localhost.
+// a device's RFCOMM socket is a TCP connection to that port on localhost, whose stream, as Android's, can't seek.
 // Activities: their assets are the files in the Assets folder beside the activity's assembly.
 using System;
 using System.Collections.Generic;
@@ -74,7 +74,7 @@ namespace Android.Bluetooth
     {
         readonly int port;
         Socket socket;
-        RfcommStream stream;
+        NetworkStream stream;
 
         public BluetoothSocket(int port)
         {
@@ -109,7 +109,7 @@ namespace Android.Bluetooth
                 throw new Java.IO.IOException("read failed, socket might closed or timeout", ex);
             }
             socket = connecting;
-            stream = new RfcommStream(socket);
+            stream = new NetworkStream(socket, true);
         }
 
         public void Close()
@@ -118,19 +118,6 @@ namespace Android.Bluetooth
             {
                 socket.Close();
             }
-        }
-    }
-
-    // The socket's stream; its Length is what is waiting to be read.
-    class RfcommStream : NetworkStream
-    {
-        public RfcommStream(Socket socket) : base(socket, true)
-        {
-        }
-
-        public override long Length
-        {
-            get { return Socket.Available; }
         }
     }
 

@@ -59,6 +59,7 @@ namespace Jalrabex.Tests
             serialPort.Open();
 
             Assert.False(serialPort.IsOpen);
+            Assert.Equal(-1, serialPort.ReadByte());
         }
     }
 }

@@ -46,6 +46,21 @@ namespace Jalrabex.Tests
         }
 
         [Fact]
+        public void AVehicleWithoutADriveTypeStillListsItsModules()
+        {
+            ContentPage page = TestApp.Tab(TestApp.Start(), "Vehicle");
+            using (SQLite.SQLiteConnection db = new SQLite.SQLiteConnection(Globals.AcesDbFilePath))
+                db.Execute("DELETE FROM VehicleToDriveType WHERE VehicleID = 1001");
+            Picker picker = AndroidHost.Program.Views(page.Content).OfType<Picker>().Single();
+
+            Pick(picker, "2015");
+            Pick(picker, "Toyota");
+            Pick(picker, "LE");
+            Assert.False(picker.IsVisible);
+            Assert.Equal("2015 Toyota Camry LE 2.5", TestApp.Texts(page)[1]);
+        }
+
+        [Fact]
         public void HeadersAndPrerequisitesFollowTheGeneralSelections()
         {
             AcesSelector selector = new AcesSelector(AcesDb);

@@ -97,7 +97,15 @@ namespace Jalrabex.Views
 
             Task.Run(() =>
             {
-                ConnectToElm();
+                try
+                {
+                    ConnectToElm();
+                }
+                catch (Exception ex)
+                {
+                    DebugLog.AddStringInternal(ex.ToString());
+                    DisplayError();
+                }
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -115,9 +123,14 @@ namespace Jalrabex.Views
 
             if (device != null)
             {
-                ReadCodes(device);
-
-                device.CloseDevice();
+                try
+                {
+                    ReadCodes(device);
+                }
+                finally
+                {
+                    device.CloseDevice();
+                }
             }
             else
             {
@@ -209,12 +222,11 @@ namespace Jalrabex.Views
             Protocol = Protocol.Replace(" ", "");
             Protocol = Protocol.Replace("\r", "");
             Protocol = Protocol.Replace(">", "");
-            Protocol = Protocol.Replace("A", "");
-            Protocol = Protocol.Replace("a", "");
+            Protocol = Protocol.Substring(Protocol.Length - 1);
 
             bool twodigit = false;
 
-            int Size = int.Parse(Protocol);
+            int Size = Convert.ToInt32(Protocol, 16);
 
             switch (Size)
             {
@@ -222,15 +234,18 @@ namespace Jalrabex.Views
                 case 2:
                 case 3:
                 case 4:
+                case 5:
                     {
                         twodigit = false;
                         break;
                     }
-                case 5:
                 case 6:
                 case 7:
                 case 8:
                 case 9:
+                case 0xA:
+                case 0xB:
+                case 0xC:
                     {
                         twodigit = true;
                         break;
@@ -261,7 +276,7 @@ namespace Jalrabex.Views
                     {
                         string Index = Line.Substring(0, Line.IndexOf(':'));
 
-                        uint DataIndex = uint.Parse(Index);
+                        uint DataIndex = Convert.ToUInt32(Index, 16);
                         uint CodeIndex = (uint)DataPayload.Keys.Count;
 
                         //When multiline send comes in each new line increments the total

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace aces_browser
 {
-	public class AcesSelector
+	public class AcesSelector : IDisposable
 	{
 		#region Selectors
 		// Name lists
@@ -383,6 +383,11 @@ namespace aces_browser
 			if (m_dbOpen)
 				SQLite.SQLite3.Close (db);
 		}
+		public void Dispose() {
+			if (m_dbOpen)
+				SQLite.SQLite3.Close (db);
+			m_dbOpen = false;
+		}
 
 		public string[] GetHeaders() {
 			return m_headerList;
@@ -675,7 +680,7 @@ namespace aces_browser
 			while (result == SQLite.SQLite3.Result.Row)
 			{
 				int selectionID = SQLite.SQLite3.ColumnInt(stmt, 0);
-				string stringValue = SQLite.SQLite3.ColumnString(stmt, 1);
+				string stringValue = SQLite.SQLite3.ColumnString(stmt, 1) ?? "";
 				idList.Add (selectionID);
 				stringValue = stringValue.Trim();
 				if(selector.Equals(SELECTOR_POWER_OUTPUT))

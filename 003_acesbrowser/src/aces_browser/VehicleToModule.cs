@@ -6,7 +6,7 @@ using SQLitePCL;
 
 namespace aces_browser
 {
-    public class VehicleToModule
+    public class VehicleToModule : IDisposable
     {
         private static string TABLE_NAME = "_VEHICLE_MODULE_LIST_";
 
@@ -36,6 +36,12 @@ namespace aces_browser
         ~VehicleToModule()
         {
             SQLite3.Close(m_db);
+        }
+
+        public void Dispose()
+        {
+            SQLite3.Close(m_db);
+            GC.SuppressFinalize(this);
         }
 
         private string AddIdToString(string idString, int newId)
@@ -102,7 +108,7 @@ namespace aces_browser
                     idCount++;
                 }
             }
-            return query;
+            return idCount == 0 ? query + "1" : query;
         }
 
         public List<string> GetModuleList(List<Dictionary<string, int>> vehicleIdList)

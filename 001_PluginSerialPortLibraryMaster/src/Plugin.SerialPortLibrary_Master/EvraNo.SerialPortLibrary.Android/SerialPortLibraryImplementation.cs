@@ -30,8 +30,8 @@ namespace EvraNo.SerialPortLibrary {
         
         public Int32 BytesToRead {
             get {
-                if (inStream.IsDataAvailable()) {
-                    if (inStream.Length > 0) {
+                if (_socket != null && inStream.IsDataAvailable()) {
+                    if (inStream.CanSeek && inStream.Length > 0) {
                         return (Int32)inStream.Length;
                     } else {
                         return 1;
@@ -63,6 +63,7 @@ namespace EvraNo.SerialPortLibrary {
         }
 
         public void Open() {
+            Close();
             foreach (BluetoothDevice bondedDevice in adapter.BondedDevices) {
                 if (bondedDevice.Address == PortID) {
                     try {
@@ -72,7 +73,7 @@ namespace EvraNo.SerialPortLibrary {
                         outStream = _socket.OutputStream;
                         inStream = _socket.InputStream;
                     }
-                    catch (Java.IO.IOException ex) { }
+                    catch (Java.IO.IOException ex) { Close(); }
                 }
             }
         }
@@ -112,7 +113,7 @@ namespace EvraNo.SerialPortLibrary {
                 if ((_socket != null) && (_socket.IsConnected)) {
                     outStream.Write(buffer, offset, count);
                 }
-            } catch (Java.IO.IOException ex) { }
+            } catch (Java.IO.IOException ex) { throw new IOException(ex.Message, ex); }
         }
         #endregion
     }

@@ -50,7 +50,8 @@ namespace EvraNo.SerialPortLibrary {
         }
 
         public void Open()  {
-            Current.UUID = GUID.SerialPortServiceClass_UUID;
+            if (Current.UUID == null)
+                Current.UUID = GUID.SerialPortServiceClass_UUID;
             Current.Open();
         }
 

@@ -49,9 +49,10 @@ namespace File_IO.Android
             var docsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             var filePath = Path.Combine(docsPath, filename);
             IFormatter formatter = new BinaryFormatter();
-            Stream stream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None);
-            formatter.Serialize(stream, obj);
-            stream.Close();
+            using (Stream stream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None))
+            {
+                formatter.Serialize(stream, obj);
+            }
         }
 
         public object GetObjectFromFile(String filename)
@@ -59,10 +60,11 @@ namespace File_IO.Android
             var docsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             var filePath = Path.Combine(docsPath, filename);
             IFormatter formatter = new BinaryFormatter();
-            Stream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-            object o = formatter.Deserialize(stream);
-            stream.Close();
-            return o;
+            using (Stream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                object o = formatter.Deserialize(stream);
+                return o;
+            }
         }
 
         public bool FileExists(string filename)
