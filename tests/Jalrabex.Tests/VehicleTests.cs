@@ -58,6 +58,7 @@ namespace Jalrabex.Tests
             Pick(picker, "LE");
             Assert.False(picker.IsVisible);
             Assert.Equal("2015 Toyota Camry LE 2.5", TestApp.Texts(page)[1]);
+            Assert.Equal("ECM\nABS\nSRS\nBCM\nIPC\nEPS", TestApp.Texts(page).Last());
         }
 
         [Fact]
