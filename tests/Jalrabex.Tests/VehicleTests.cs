@@ -90,6 +90,21 @@ namespace Jalrabex.Tests
         }
 
         [Fact]
+        public void BodyAndBrakeSelectorsListAndFilterTheirOptions()
+        {
+            AcesSelector selector = new AcesSelector(AcesDb);
+            selector.GetListOfOptionsForSelector(AcesSelector.SELECTOR_BODY_TYPE, out List<int> ids, out List<string> values);
+            Assert.Equal(new[] { "Crew Cab Pickup", "Sedan" }, values);
+            selector.SetSelection(AcesSelector.SELECTOR_YEAR, 2015, "2015");
+            selector.GetListOfOptionsForSelector(AcesSelector.SELECTOR_REAR_BRAKE_TYPE, out ids, out values);
+            Assert.Equal(new[] { "Disc", "Drum" }, values);
+
+            selector.SetSelection(AcesSelector.SELECTOR_REAR_BRAKE_TYPE, ids[1], values[1]);
+            selector.GetListOfOptionsForSelector(AcesSelector.SELECTOR_ENGINE_LITER, out ids, out values);
+            Assert.Equal(new[] { "1.8" }, values);
+        }
+
+        [Fact]
         public void SelectionListLoadsIntoANewSelector()
         {
             AcesSelector selector = new AcesSelector(AcesDb);

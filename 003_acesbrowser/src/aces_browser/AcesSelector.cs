@@ -321,6 +321,8 @@ namespace aces_browser
 					SELECTOR_VEHICLE_TO_WHEELBASE, SELECTOR_SUBMODEL
 				}},
 			{ SELECTOR_VEHICLE_TO_BED_CONFIG, new string[] { SELECTOR_BED_CONFIG } },
+			{ SELECTOR_VEHICLE_TO_BODY_STYLE_CONFIG, new string[] { SELECTOR_BODY_STYLE_CONFIG } },
+			{ SELECTOR_VEHICLE_TO_BRAKE_CONFIG, new string[] { SELECTOR_BRAKE_CONFIG } },
 			{ SELECTOR_VEHICLE_TO_DRIVE_TYPE, new string[] { SELECTOR_DRIVE_TYPE } },
 			{ SELECTOR_VEHICLE_TO_ENGINE_CONFIG, new string[] { SELECTOR_ENGINE_CONFIG } },
 			{ SELECTOR_VEHICLE_TO_MFR_BODY_CODE, new string[] { SELECTOR_MFR_BODY_CODE } },
@@ -459,7 +461,7 @@ namespace aces_browser
 		}
 
 		private void CheckCoreTables(ref List<Dictionary<string, int>> idList) {
-			string queryJoins = CreateJoinString (SELECTOR_BASE_VEHICLE);
+			string queryJoins = CreateJoinString (SELECTOR_BASE_VEHICLE, SELECTOR_BASE_VEHICLE);
 			string queryWhere = CreateWhereString (SELECTOR_BASE_VEHICLE);
 			
 			System.Text.StringBuilder queryBuilderColumns = new System.Text.StringBuilder ();
@@ -560,7 +562,20 @@ namespace aces_browser
 				return m_columnIdList [selector];
 		}
 
-		private string CreateJoinString(string selector) {
+		// A branch is joined only when it holds the queried selector, a selection or a core table: SQLite joins at most 64 tables
+		private bool IsJoinNeeded(string selector, string target) {
+			if (selector.Equals (target) || m_coreTables.Contains (selector) || (m_selectionIDs.ContainsKey (selector) && m_selectionIDs [selector] != 0))
+				return true;
+			if (m_tableChildren.ContainsKey (selector)) {
+				foreach (string childTable in m_tableChildren[selector]) {
+					if (IsJoinNeeded (childTable, target))
+						return true;
+				}
+			}
+			return false;
+		}
+
+		private string CreateJoinString(string selector, string target) {
 			string queryString = "";
 			// Create the left joins needed 
 			if (m_joinDetailList.ContainsKey (selector)) {
@@ -583,7 +598,8 @@ namespace aces_browser
 			// Recursive call for any children of this table
 			if (m_tableChildren.ContainsKey (selector)) {
 				foreach (string childTable in m_tableChildren[selector]) {
-					queryString += CreateJoinString (childTable);
+					if (IsJoinNeeded (childTable, target))
+						queryString += CreateJoinString (childTable, target);
 				}
 			}
 			return queryString;
@@ -657,7 +673,7 @@ namespace aces_browser
 
 			// For base vehicle we dont need any joins because tables other than ymmsm cant be queried
 			string selectorForJoins = (Array.IndexOf (m_tableChildren [SELECTOR_BASE_VEHICLE], selector) != -1) ? selector : SELECTOR_BASE_VEHICLE;
-			string queryJoins = CreateJoinString (selectorForJoins);
+			string queryJoins = CreateJoinString (selectorForJoins, selector);
 			string queryWhere = CreateWhereString (selector);
 
 			string tableName = GetTableName(selector);
