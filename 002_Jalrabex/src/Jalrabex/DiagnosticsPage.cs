@@ -119,7 +119,7 @@ namespace Jalrabex.Views
         {
             
            
-            DeviceElm device = (DeviceElm)DeviceElm.OpenDeviceInternal();
+            DeviceElm device = DeviceElm.OpenDeviceInternal();
 
             if (device != null)
             {
