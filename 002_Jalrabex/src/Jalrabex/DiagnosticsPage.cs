@@ -226,9 +226,9 @@ namespace Jalrabex.Views
 
             bool twodigit = false;
 
-            int Size = Convert.ToInt32(Protocol, 16);
+            int ProtocolNumber = Convert.ToInt32(Protocol, 16);
 
-            switch (Size)
+            switch (ProtocolNumber)
             {
                 case 1:
                 case 2:
